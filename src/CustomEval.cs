@@ -10,7 +10,7 @@ public class ScriptImportScope : GlobalScope
    /// <summary>
    /// Shares the parent scope's engine so imports land in the same execution environment.
    /// </summary>
-   public ScriptImportScope(GlobalScope e) : base(e, e.engine)
+   public ScriptImportScope(GlobalScope parent) : base(parent, parent.engine)
    {}
    public Object ImportSystemData() { Import.JScriptImport("System.Data", engine); return null; }
 }
